@@ -1,0 +1,8 @@
+using UnityEngine.Events;
+
+/// <summary>
+/// Event carrying an int argument.
+/// </summary>
+public class LevelCompleteEvent : UnityEvent<int>
+{
+}
