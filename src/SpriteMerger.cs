@@ -6,7 +6,7 @@ public class SpriteMerger
     /// Stacks the textures vertically with the first at the bottom. Every texture is taken at the
     /// size of the first, so three 64x64 textures give 64x192.
     /// </summary>
-    public static Sprite Merge(Sprite[] spritesToMerge)
+    public static Sprite Merge(params Sprite[] spritesToMerge)
     {
         Texture2D tex = new Texture2D(spritesToMerge[0].texture.width, spritesToMerge[0].texture.height * spritesToMerge.Length);
         int y = 0;

@@ -1,0 +1,6 @@
+public enum Orientation
+{
+    Horizontal,
+    VerticalUp,
+    VerticalDown
+}

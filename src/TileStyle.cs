@@ -1,0 +1,5 @@
+public enum TileStyle
+{
+    Forest,
+    Museum
+}
