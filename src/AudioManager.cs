@@ -39,7 +39,8 @@ public class AudioManager : MonoBehaviour {
 
     private void Start()
     {
-
+        LoadingManager.Instance.loadStarted += MuteMusic;
+        LoadingManager.Instance.loadEnded += UnmuteMusic;
     }
 
     /// <summary>

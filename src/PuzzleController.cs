@@ -33,12 +33,12 @@ public class PuzzleController : MonoBehaviour
         if (GameProgress.Levels == null)
         {
             GameProgress.InitLevels(ScriptableSingletonObject<GameManager>.Instance.Levels.Length);
-            // Walks the levels in pairs: index i and i+1 both take level i's completed flag, then
-            // i skips ahead. Level 0 is forced open after the loop. With 5 levels: 1,2 from level
-            // 1, then 3,4 from level 3.
+            // Walks the levels in pairs: level i opens when level i-1 is completed and level i+1
+            // when level i is, then i skips ahead. Level 0 is forced open after the loop. With 5
+            // levels: 1,2 from levels 0,1, then 3,4 from levels 2,3.
             for (int i = 1; i < ScriptableSingletonObject<GameManager>.Instance.Levels.Length; i++)
             {
-                GameProgress.Levels[i] = ScriptableSingletonObject<GameManager>.Instance.Levels[i].levelInfo.completed;
+                GameProgress.Levels[i] = ScriptableSingletonObject<GameManager>.Instance.Levels[i - 1].levelInfo.completed;
                 if (i + 1 != ScriptableSingletonObject<GameManager>.Instance.Levels.Length)
                 {
                     GameProgress.Levels[i+1] = ScriptableSingletonObject<GameManager>.Instance.Levels[i].levelInfo.completed;

@@ -1,0 +1,5 @@
+public static partial class Scenes
+{
+    private static void CustomizationMenu() => EventSystem();
+    private static void Gallery() => EventSystem();
+}
