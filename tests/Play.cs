@@ -38,6 +38,10 @@ public sealed class Play : IDisposable
     public static string After(string output, string command) =>
         output.Substring(output.LastIndexOf("> " + command + "\n", StringComparison.Ordinal));
 
+    /// <summary>What each `show` printed, in order.</summary>
+    public static string[] Shows(string output) =>
+        output.Split("> show\n").Skip(1).Select(block => block.Split("\n> ")[0]).ToArray();
+
     /// <summary>The line of a `show` that names this object, from the last show before this point.</summary>
     public static string Line(string output, string name) =>
         output.Split('\n').Last(l => l.TrimStart().StartsWith(name + " ") || l.Trim() == name).Trim();
