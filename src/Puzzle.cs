@@ -59,9 +59,9 @@ public class Puzzle
     public int Start { get; }
     public Orientation StartOrientation { get; }
     /// <summary>
-    /// This property always returns (0, 0).
+    /// The cell under the cursor; it starts at (0, 0) and only MoveCursor changes it.
     /// </summary>
-    public GridPos CursorPos { get {return new GridPos(0,0);} }
+    public GridPos CursorPos { get; private set; }
     public int End { get; }
     public Orientation EndOrientation { get; }
     public IEnumerable<GridPos> Stars { get; }
@@ -213,7 +213,12 @@ public class Puzzle
 
     public void MoveCursor(Direction dir)
     {
-        
+        GridPos next = new GridPos(CursorPos.Row + (dir == Direction.South ? 1 : dir == Direction.North ? -1 : 0),
+            CursorPos.Col + (dir == Direction.East ? 1 : dir == Direction.West ? -1 : 0));
+        if (!IsValidPosition(next))
+            return;
+        CursorPos = next;
+        CursorMoved?.Invoke();
     }
 
     /// <summary>

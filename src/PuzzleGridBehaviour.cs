@@ -214,7 +214,7 @@ public class PuzzleGridBehaviour : MonoBehaviour
                 // check fails, choosingTile stays true and the player remains in the selector.
                 if (choosingTile && !puzzleGrid.Obstacles.Contains(puzzleGrid.CursorPos)
                     && tileSelector.Choose()
-                    && puzzleGrid.SetTile(tileSelector.SelectedTile, new GridPos()))
+                    && puzzleGrid.SetTile(tileSelector.SelectedTile, puzzleGrid.CursorPos))
                 {
                     if (currentTile != TileType.Empty)
                         tileSelector.Refill(currentTile);
@@ -236,6 +236,7 @@ public class PuzzleGridBehaviour : MonoBehaviour
         // Level.Stars must not be null. Obstacles may be null, which the ?. allows.
         var cellStars = Level.Stars.Select(star => new GridPos(star.x, star.y));
         var obstacles = Level.Obstacles?.Select(obstacle => new GridPos(obstacle.x, obstacle.y));
+        puzzleGrid = new Puzzle(Level.GridRows, Level.GridColumns, Level.StartRow, Level.GoalRow, cellStars, obstacles, Level.StartOrientation, Level.GoalOrientation, Level.TileReserves.Select(d => new TileReserve(d.Type, d.Amount)), Level.TileStyle);
         puzzleGrid.TileSet += OnGridTileSet;
         puzzleGrid.CursorMoved += OnGridCursorMoved;
         puzzleGrid.LogUpdated += OnLogUpdated;
@@ -477,7 +478,7 @@ public class PuzzleGridBehaviour : MonoBehaviour
     /// </summary>
     private void RemoveTile()
     {
-        TileType removed = puzzleGrid.RemoveTile(new GridPos());
+        TileType removed = puzzleGrid.RemoveTile(puzzleGrid.CursorPos);
         if (removed != TileType.Empty)
         {
             tileSelector.Refill(removed);
