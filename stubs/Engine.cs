@@ -318,13 +318,13 @@ namespace UnityEngine
         {
             Now += Step;
             FrameCount++;
-            EventSystems.EventSystem.SubmitPressed();
             foreach (var mb in Behaviours())
             {
                 if (mb.started || !mb.awoken) continue;
                 mb.started = true;
                 Call(mb, "Start");
             }
+            EventSystems.EventSystem.SubmitPressed();
             foreach (var mb in Behaviours())
                 if (mb.started && !mb.destroyed && mb.isActiveAndEnabled) Call(mb, "Update");
             foreach (var c in coroutines.ToList())
