@@ -125,7 +125,7 @@ public static class Program
             var label = go.GetComponent<TMP_Text>();
             if (label != null) line.Append($" text=\"{label.text}\"");
             var image = go.GetComponent<Image>();
-            if (image != null && image.enabled && image.sprite != null) line.Append($" sprite={image.sprite.name}");
+            if (image != null && image.enabled && image.sprite != null) line.Append($" sprite={image.sprite.name ?? image.sprite.texture.width + "x" + image.sprite.texture.height}");
             if (image != null && !image.enabled) line.Append(" hidden");
             if (image != null && image.color.a < 1f) line.Append($" alpha={image.color.a:0.##}");
             if (image != null && image.color.r + image.color.g + image.color.b == 0f && image.color.a > 0f) line.Append(" black");

@@ -61,14 +61,14 @@ public class CupTests
             "click Gallery; wait 1; show; click CupButton(Clone); click CupButton(Clone)#2; show; click Remove; show; click AddCup(Clone); wait 1; show");
         var shows = Play.Shows(output);
 
-        Assert.Equal(2, Regex.Matches(shows[0], @"CupButton\(Clone\) sprite=\n").Count);
+        Assert.Equal(2, Regex.Matches(shows[0], @"CupButton\(Clone\) sprite=4x12\n").Count);
         Assert.Contains("AddCup(Clone)", shows[0]);
         Assert.Equal("Remove sprite=Blank disabled", Play.Line(shows[0], "Remove"));
         Assert.Equal("Edit sprite=Blank disabled", Play.Line(shows[0], "Edit"));
 
         // The second click moves the highlight from the first cup to the second.
         var cups = shows[1].Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("CupButton") || l.StartsWith("Highlight"));
-        Assert.Equal(new[] { "CupButton(Clone) sprite=", "CupButton(Clone) sprite= [selected]", "Highlight sprite=Highlight" }, cups);
+        Assert.Equal(new[] { "CupButton(Clone) sprite=4x12", "CupButton(Clone) sprite=4x12 [selected]", "Highlight sprite=Highlight" }, cups);
         Assert.Equal("Remove sprite=Blank", Play.Line(shows[1], "Remove"));
         Assert.Equal("Edit sprite=Blank", Play.Line(shows[1], "Edit"));
 
