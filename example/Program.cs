@@ -71,11 +71,11 @@ public static class Program
                 var to = Find(names[1]);
                 if (!EventSystem.Pointer<IBeginDragHandler>(from, (h, e) => h.OnBeginDrag(e)))
                     throw new ArgumentException("nothing to drag at " + names[0]);
-                EventSystem.Pointer<IDragHandler>(from, (h, e) => h.OnDrag(e));
+                EventSystem.Pointer<IDragHandler>(from, (h, e) => h.OnDrag(e), true);
                 Input.mousePosition = to.transform.position;
-                EventSystem.Pointer<IDragHandler>(from, (h, e) => h.OnDrag(e));
+                EventSystem.Pointer<IDragHandler>(from, (h, e) => h.OnDrag(e), true);
                 EventSystem.Pointer<IDropHandler>(to, (h, e) => h.OnDrop(e));
-                EventSystem.Pointer<IEndDragHandler>(from, (h, e) => h.OnEndDrag(e));
+                EventSystem.Pointer<IEndDragHandler>(from, (h, e) => h.OnEndDrag(e), true);
                 break;
             case "track":
                 var words = arg.Split(' ');

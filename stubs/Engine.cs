@@ -301,9 +301,10 @@ namespace UnityEngine
         /// <summary>Objects made inside build are a prefab: they never wake or update, only their copies do.</summary>
         public static T Prefab<T>(Func<T> build)
         {
+            var outer = makingPrefab;
             makingPrefab = true;
             try { return build(); }
-            finally { makingPrefab = false; }
+            finally { makingPrefab = outer; }
         }
 
         public static void Press(string button) => pressed.Add(button);

@@ -74,14 +74,15 @@ namespace UnityEngine.EventSystems
 
         /// <summary>
         /// Delivers a pointer event to the first handler at or under target; an Image that takes no
-        /// raycasts lets the pointer through. Returns whether a handler took it.
+        /// raycasts lets the pointer through, except for a drag already under way. Returns whether
+        /// a handler took it.
         /// </summary>
-        public static bool Pointer<T>(GameObject target, Action<T, PointerEventData> call) where T : class
+        public static bool Pointer<T>(GameObject target, Action<T, PointerEventData> call, bool dragging = false) where T : class
         {
             var handler = target.GetComponentInChildren<T>() as Component;
             if (handler == null) return false;
             var image = handler.GetComponent<UI.Image>();
-            if (image != null && !image.raycastTarget) return false;
+            if (image != null && !image.raycastTarget && !dragging) return false;
             Input.mousePosition = handler.transform.position;
             try { call((T)(object)handler, new PointerEventData(current) { position = handler.transform.position }); }
             catch (Exception e) { Host.Report(e); }
