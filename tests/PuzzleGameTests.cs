@@ -10,10 +10,6 @@ public class PuzzleGameTests
     private const string Level1 = OpenPuzzle + "click LevelButton(Clone); wait 0.1; ";
     private const string SolveLevel1 = "drag Reserve(Clone) 1,1; drag Reserve(Clone) 1,2; drag Reserve(Clone) 1,3; wait 0.1; ";
 
-    /// <summary>What each `show` printed, in order.</summary>
-    private static string[] Shows(string output) =>
-        output.Split("> show\n").Skip(1).Select(s => s.Split("\n> ")[0]).ToArray();
-
     /// <summary>The K-th object of that name in a show, with what lies under it.</summary>
     private static string Block(string show, string name, int k = 1)
     {
@@ -46,7 +42,7 @@ public class PuzzleGameTests
             "click LevelSelectButton; wait 0.1; show; press DEBUG Unlock All Levels; click LevelButton(Clone)#2; click LevelSelectButton; wait 0.1; show; " +
             "click LevelButton(Clone)#3; drag Reserve(Clone)#1 2,1; drag Reserve(Clone)#2 2,2; drag Reserve(Clone)#3 1,2; wait 0.1; show; " +
             "click Return; wait 0.1; show; click Hub; wait 1");
-        var shows = Shows(output);
+        var shows = Play.Shows(output);
 
         AssertLocked(shows[0], 1, false);
         AssertLocked(shows[0], 2, true);
@@ -79,7 +75,7 @@ public class PuzzleGameTests
     public void KeyboardLevelPlacesRemovesAndDragsTiles()
     {
         using var play = new Play();
-        var shows = Shows(play.Run(Level1 + "click Reserve(Clone)#2; show; click 2,2; drag Reserve(Clone) 1,2; show; " +
+        var shows = Play.Shows(play.Run(Level1 + "click Reserve(Clone)#2; show; click 2,2; drag Reserve(Clone) 1,2; show; " +
             "click Remove(Clone); click 2,2; click 1,2; show; click LevelSelectButton; wait 0.1; show"));
 
         // The chosen reserve is selected and its tile rides on the cursor.
@@ -110,7 +106,7 @@ public class PuzzleGameTests
     {
         using var play = new Play();
         var output = play.Run(Level1 + "drag Reserve(Clone) 1,1; drag 1,1 1,2; drag Reserve(Clone) DropFallback; show", args: "touch");
-        var show = Shows(output)[0];
+        var show = Play.Shows(output)[0];
 
         void Sounds(string command, string[] played, string[] silent)
         {
@@ -132,7 +128,7 @@ public class PuzzleGameTests
     {
         using var play = new Play();
         // An obstacle; the same tile again; a greyed (empty) reserve chosen from the keyboard.
-        var show = Shows(play.Run(Level1 + "drag Reserve(Clone) 2,3; click Reserve(Clone); click 1,1; click Reserve(Clone); click 1,1; " +
+        var show = Play.Shows(play.Run(Level1 + "drag Reserve(Clone) 2,3; click Reserve(Clone); click 1,1; click Reserve(Clone); click 1,1; " +
             "click Reserve(Clone)#2; click 2,1; select Reserve(Clone)#2; press Submit; click 2,2; show"))[0];
 
         Assert.Equal("Image", TileImage(show, "2,3"));
@@ -149,7 +145,7 @@ public class PuzzleGameTests
     public void AReplacedTileGoesBackToStock()
     {
         using var play = new Play();
-        var show = Shows(play.Run(Level1 + "click Reserve(Clone); click 1,1; click Reserve(Clone)#2; click 1,1; show"))[0];
+        var show = Play.Shows(play.Run(Level1 + "click Reserve(Clone); click 1,1; click Reserve(Clone)#2; click 1,1; show"))[0];
 
         Assert.Equal("Image sprite=ForestVertical", TileImage(show, "1,1"));
         Assert.Contains("Amount text=\"3\"", Block(show, "Reserve(Clone)", 1));
@@ -161,7 +157,7 @@ public class PuzzleGameTests
     {
         using var play = new Play();
         play.Run(Level1 + SolveLevel1);
-        var show = Shows(play.Run(OpenPuzzle + "show"))[0];
+        var show = Play.Shows(play.Run(OpenPuzzle + "show"))[0];
 
         AssertLocked(show, 1, false);
         AssertLocked(show, 2, false);
