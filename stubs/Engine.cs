@@ -193,11 +193,7 @@ namespace UnityEngine
         public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
 
-        public Transform parent
-        {
-            get => parentTransform;
-            set => SetParent(value);
-        }
+        public Transform parent => parentTransform;
 
         public int childCount => children.Count;
 
@@ -264,7 +260,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => Host.Step;
-        public static float time => (float)Host.Now;
     }
 
     /// <summary>

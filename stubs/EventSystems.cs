@@ -13,7 +13,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public Vector2 position;
     }
 
     public interface IEventSystemHandler { }
@@ -84,7 +83,7 @@ namespace UnityEngine.EventSystems
             var image = handler.GetComponent<UI.Image>();
             if (image != null && !image.raycastTarget && !dragging) return false;
             Input.mousePosition = handler.transform.position;
-            try { call((T)(object)handler, new PointerEventData(current) { position = handler.transform.position }); }
+            try { call((T)(object)handler, new PointerEventData(current)); }
             catch (Exception e) { Host.Report(e); }
             return true;
         }

@@ -10,7 +10,6 @@ namespace FMODUnity
     public struct EventReference
     {
         public string Path;
-        public override string ToString() => Path;
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -19,7 +18,6 @@ namespace FMODUnity
     public static class RuntimeManager
     {
         internal static readonly Dictionary<string, float> volumes = new Dictionary<string, float>();
-        private static readonly HashSet<string> banks = new HashSet<string>();
 
         public static bool HaveAllBanksLoaded => true;
 
@@ -28,11 +26,7 @@ namespace FMODUnity
         public static void PlayOneShot(EventReference eventReference, Vector3 position) =>
             Console.WriteLine("[fmod] play " + eventReference.Path);
 
-        public static void LoadBank(string bankName, bool loadSamples)
-        {
-            banks.Add(bankName);
-            Console.WriteLine("[fmod] bank " + bankName + " loaded");
-        }
+        public static void LoadBank(string bankName, bool loadSamples) => Console.WriteLine("[fmod] bank " + bankName + " loaded");
 
         public static bool AnySampleDataLoading() => false;
     }
