@@ -371,7 +371,8 @@ namespace UnityEngine
             try { scenes[index].build(); }
             finally { building = false; }
             foreach (var go in toAwake.ToList())
-                if (!go.destroyed && go.activeInHierarchy) Wake(go);
+                if (go.activeInHierarchy)
+                    foreach (var mb in go.components.OfType<MonoBehaviour>().Where(b => !b.awoken).ToList()) Enable(mb);
             toAwake.Clear();
             if (op != null) op.isDone = true;
             DestroyPending();
@@ -394,37 +395,25 @@ namespace UnityEngine
 
         internal static void Added(Component c)
         {
-            if (c is MonoBehaviour mb && !building && !c.gameObject.isPrefab && c.gameObject.activeInHierarchy)
-            {
-                mb.awoken = true;
-                Call(mb, "Awake");
-                if (mb.enabled) Call(mb, "OnEnable");
-            }
+            if (c is MonoBehaviour mb && !building && !c.gameObject.isPrefab && c.gameObject.activeInHierarchy) Enable(mb);
         }
 
-        private static void Wake(GameObject go)
+        /// <summary>Awake the first time, then OnEnable if the script is enabled.</summary>
+        private static void Enable(MonoBehaviour mb)
         {
-            foreach (var mb in go.components.OfType<MonoBehaviour>().ToList())
+            if (!mb.awoken)
             {
-                if (mb.awoken || go.destroyed) continue;
                 mb.awoken = true;
                 Call(mb, "Awake");
-                if (mb.enabled) Call(mb, "OnEnable");
             }
+            if (mb.enabled) Call(mb, "OnEnable");
         }
 
+        /// <summary>An object that becomes active: its scripts and those of its active children.</summary>
         internal static void Activate(GameObject go)
         {
             if (go.isPrefab || building || go.destroyed) return;
-            foreach (var mb in go.components.OfType<MonoBehaviour>().ToList())
-            {
-                if (!mb.awoken)
-                {
-                    mb.awoken = true;
-                    Call(mb, "Awake");
-                }
-                if (mb.enabled) Call(mb, "OnEnable");
-            }
+            foreach (var mb in go.components.OfType<MonoBehaviour>().ToList()) Enable(mb);
             foreach (var child in go.transform.children.ToList())
                 if (child.gameObject.activeSelf) Activate(child.gameObject);
         }
@@ -519,15 +508,8 @@ namespace UnityEngine
             foreach (var pair in map.ToList())
                 if (pair.Key is Component c && !(c is Transform)) CopyFields(c, pair.Value, map);
             copy.transform.SetParent(parent, false);
-            if (!copy.isPrefab && copy.activeInHierarchy) WakeTree(copy);
+            if (copy.activeInHierarchy) Activate(copy);
             return map;
-        }
-
-        private static void WakeTree(GameObject go)
-        {
-            Wake(go);
-            foreach (var child in go.transform.children.ToList())
-                if (child.gameObject.activeSelf) WakeTree(child.gameObject);
         }
 
         private static GameObject CopyObjects(GameObject original, Dictionary<Object, Object> map)
