@@ -117,27 +117,30 @@ public class CupGalleryUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Stores the cup's position among the gallery buttons plus the cup itself; requires a selected
+    /// Stores the cup's index in the manager's list plus the cup itself; requires a selected
     /// button, otherwise the dictionary lookup throws.
     /// </summary>
     public void EditCup()
     {
-        // The index follows the dictionary's key order, which is the order buttons were added
-        // while drawing.
+        // Cups that are not drawn have no button, so the index is looked up in Cups itself.
         GameManager.Instance.CupToEdit =
-            (_buttonsIndex.Keys.ToList().IndexOf(_buttonSelected), _buttonsIndex[_buttonSelected]);
+            (GameManager.Instance.Cups.IndexOf(_buttonsIndex[_buttonSelected]), _buttonsIndex[_buttonSelected]);
     }
 
     /// <summary>
-    /// Requires a selected button; removes the cup from the manager's list, drops its mapping and
-    /// destroys the button.
+    /// Requires a selected button; empties the cup's slot and saves, removes the cup from the
+    /// manager's list, drops its mapping and destroys the button. Nothing is selected afterwards.
     /// </summary>
     public void DeleteCup()
     {
+        _buttonsIndex[_buttonSelected].cupsSaved = default;
+        GameManager.Instance.SaveSettings();
         GameManager.Instance.Cups.Remove(_buttonsIndex[_buttonSelected]);
         _buttonsIndex.Remove(_buttonSelected);
         Destroy(_buttonSelected);
         _buttonSelected = null;
+        _buttonRemove.interactable = false;
+        _buttonEdit.interactable = false;
 
         AudioManager.instance.PlayOneShot(deleteSound, this.transform.position);
     }

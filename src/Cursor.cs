@@ -38,6 +38,7 @@ public class Cursor : MonoBehaviour
 		if (animationCoroutine != null)
 		{
 			StopCoroutine(animationCoroutine);
+			animationCoroutine = null;
 		}
 		
 		rt.anchoredPosition = to;

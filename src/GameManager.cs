@@ -11,6 +11,8 @@ public class GameManager : ScriptableSingletonObject<GameManager>
 	[SerializeField] private List<Piece> _middlePiece;
 	[SerializeField] private List<Piece> _bottomPiece;
 
+	private int _lastAddedCup;
+
 	public SaveLoadManager SaveLoadManager { get; private set; }
 
 	public (int?, Cup) CupToEdit { get; set; }
@@ -57,17 +59,17 @@ public class GameManager : ScriptableSingletonObject<GameManager>
 	}
 
 	/// <summary>
-	/// Fills the first unsaved cup slot, or the slot before it when lastSaved is set; does nothing
-	/// if every slot is saved.
+	/// Fills the first unsaved cup slot, or the slot that it filled last when lastSaved is set;
+	/// without lastSaved it does nothing if every slot is saved.
 	/// </summary>
 	public void AddCustomizedCup(Piece pT, Piece pM, Piece pB, bool lastSaved)
 	{
+		if (!lastSaved) _lastAddedCup = -1;
 		for (int i = 0; i < _customizedCups.Count; i++)
 		{
-			if (_customizedCups[i].cupsSaved.saved) continue;
-			// With lastSaved and i of 0 the index becomes -1 and the list access throws.
-			var index = i - (lastSaved ? 1 : 0);
-			var cup = _customizedCups[index];
+			if (lastSaved ? i != _lastAddedCup : _customizedCups[i].cupsSaved.saved) continue;
+			_lastAddedCup = i;
+			var cup = _customizedCups[i];
 			cup.Top = pT;
 			cup.Middle = pM;
 			cup.Bottom = pB;

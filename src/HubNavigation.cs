@@ -42,9 +42,9 @@ public class HubNavigation : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
 
     private void EnlargeElement()
     {
-        // Multiplies the current scale, so repeated enter events without exit compound the size.
-        gameObject.transform.localScale = new Vector2(gameObject.transform.localScale.x * _buttonScaleValue,
-            gameObject.transform.localScale.y * _buttonScaleValue);
+        // Sets the scale rather than multiplying it, so a selected element that is also hovered
+        // keeps the same size.
+        gameObject.transform.localScale = new Vector2(_buttonScaleValue, _buttonScaleValue);
     }
     
     public void LoadScene(string sceneName)

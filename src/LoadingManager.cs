@@ -20,8 +20,8 @@ public class LoadingManager : MonoBehaviour
 
     private void Awake()
     {
-        // A duplicate destroys its own object but still overwrites the instance reference.
-        if (instance != null) Destroy(gameObject);
+        // A duplicate destroys its own object and leaves the first instance in place.
+        if (instance != null) { Destroy(gameObject); return; }
         instance = this;
         DontDestroyOnLoad(gameObject);
         loadingScreen.SetActive(false);

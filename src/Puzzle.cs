@@ -160,7 +160,6 @@ public class Puzzle
             
         }
 
-        TileSet?.Invoke(position, type);
         return true;
     }
 

@@ -153,6 +153,7 @@ public class PuzzleKeyboardController : PuzzleLevelController
     private void HandleTileReserveEndDrag()
     {
         Destroy(tilePreview);
+        heldTile = TileType.None;
     }
 
     private void HandleRemoveClicked()

@@ -111,6 +111,7 @@ public class PuzzleTouchController : PuzzleLevelController
 
     private void HandleGridTileEndDrag()
     {
+        heldTile = TileType.None;
         if(tilePreview == null) return;
 
         Destroy(tilePreview);
@@ -134,6 +135,7 @@ public class PuzzleTouchController : PuzzleLevelController
 
     private void HandleTileReserveEndDrag()
     {
+        heldTile = TileType.None;
         if(tilePreview == null) return;
         Destroy(tilePreview);
     }

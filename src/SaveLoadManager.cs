@@ -156,22 +156,22 @@ public class SaveLoadManager
 
     public void SaveScene(string sceneName, string data, bool tempSave = false)
     {
-        // Always cached in memory; a temp save never touches disk until a later non-temp SaveScene
-        // flushes it.
-        sceneTempSaves[sceneName] = data;
+        int idNumber = PlayerPrefs.GetInt(SELECTEDPREVIEWSTRING);
+        string finalPath = Application.persistentDataPath + $"/Save{idNumber}";
+        // Always cached in memory, under the file of the current slot; a temp save never touches
+        // disk until a later non-temp SaveScene flushes it.
+        sceneTempSaves[finalPath + "/Scene_" + sceneName + ".json"] = data;
         
         if (tempSave == true)
         {
             return;
         }
-        int idNumber = PlayerPrefs.GetInt(SELECTEDPREVIEWSTRING);
-        string finalPath = Application.persistentDataPath + $"/Save{idNumber}";
         
         // Writes every cached scene, not just this one, so earlier temp saves are persisted
         // together.
         foreach (KeyValuePair<string,string> sceneData in sceneTempSaves)
         {
-            string path = finalPath + "/Scene_" + sceneData.Key + ".json"; 
+            string path = sceneData.Key;
             if (!File.Exists(path))
             {
                 File.Create(path).Dispose();
@@ -199,13 +199,13 @@ public class SaveLoadManager
         
         // The first read fills the cache, and later calls return the cached value even if the file
         // changes on disk.
-        if (!sceneTempSaves.ContainsKey(sceneName))
+        if (!sceneTempSaves.ContainsKey(path))
         {
             string data = File.ReadAllText(path);
-            sceneTempSaves.Add(sceneName,data);
+            sceneTempSaves.Add(path,data);
         }
     
-        return sceneTempSaves[sceneName];
+        return sceneTempSaves[path];
     }
 
     public static bool HasData(int id)

@@ -105,4 +105,9 @@ public class TileReserveRenderer : MonoBehaviour
         // The background shares the copy, so it greys together with the image.
         background.material = greyscaleMaterial;
     }
+
+    private void OnDestroy()
+    {
+        Destroy(greyscaleMaterial);
+    }
 }

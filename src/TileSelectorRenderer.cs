@@ -95,8 +95,7 @@ public class TileSelectorRenderer : MonoBehaviour
             //setup drag
             DragHandler dh = trr.GetComponentInChildren<DragHandler>();
             dh.beginDrag += () => TileReserveBeginDrag?.Invoke(pair.Key);
-            // Always reports Vector3.zero, not the pointer position.
-            dh.drag += () => TileReserveDragged?.Invoke(Vector3.zero);
+            dh.drag += () => TileReserveDragged?.Invoke(Input.mousePosition);
             dh.endDrag += () => TileReserveEndDrag?.Invoke();
 
             //setup renderer

@@ -58,7 +58,8 @@ public class CupTests
     {
         using var play = new Play();
         var output = play.Run("wait 2.5; click Create; wait 1; click Save; click MainMenu; wait 1; click Create; wait 1; click Save; " +
-            "click Gallery; wait 1; show; click CupButton(Clone); click CupButton(Clone)#2; show; click Remove; show; click AddCup(Clone); wait 1; show");
+            "click Gallery; wait 1; show; click CupButton(Clone); click CupButton(Clone)#2; show; click Remove; show; click Remove; click Edit; " +
+            "click AddCup(Clone); wait 1; show");
         var shows = Play.Shows(output);
 
         Assert.Equal(2, Regex.Matches(shows[0], @"CupButton\(Clone\) sprite=4x12\n").Count);
@@ -72,8 +73,12 @@ public class CupTests
         Assert.Equal("Remove sprite=Blank", Play.Line(shows[1], "Remove"));
         Assert.Equal("Edit sprite=Blank", Play.Line(shows[1], "Edit"));
 
+        // Nothing is selected after a removal, so Remove and Edit are off.
         Assert.Single(Regex.Matches(shows[2], @"CupButton\(Clone\)"));
         Assert.DoesNotContain("Highlight", shows[2]);
+        Assert.Contains("disabled", Play.Line(shows[2], "Remove"));
+        Assert.Contains("disabled", Play.Line(shows[2], "Edit"));
+        Assert.Equal(1, SavedCups(play));
         Assert.StartsWith("[CustomizationMenu]", shows[3]);
     }
 
@@ -93,6 +98,25 @@ public class CupTests
 
         // Left through Main menu, the next visit starts a new cup.
         Assert.Contains("MiddlePieces page=1/3", shows[1]);
+    }
+
+    [Fact]
+    public void ARemovedCupStaysRemovedAndOnlyTheCupsChosenChange()
+    {
+        using var play = new Play();
+        Unlock(play, "Middle2");
+        // Cup 1 with Middle1 and cup 2 with Middle2; cup 1 removed.
+        play.Run("wait 2.5; click Create; wait 1; click Save; click MainMenu; wait 1; click Create; wait 1; click MiddleNext; click Save; " +
+            "click Gallery; wait 1; click CupButton(Clone); click Remove");
+        var middle2 = Cup(play, 2);
+        // A new run: cup 2 edited back to Middle1, then a new cup saved twice, the second time with Middle2.
+        var shows = Play.Shows(play.Run("wait 2.5; click Gallery; wait 1; show; click CupButton(Clone); click Edit; wait 1; " +
+            "click MiddlePrev; click Save; click Save; click MiddleNext; click Save"));
+
+        Assert.Single(Regex.Matches(shows[0], @"CupButton\(Clone\)"));
+        Assert.NotEqual(middle2, Cup(play, 2));
+        Assert.Equal(middle2, Cup(play, 1));
+        Assert.Equal(2, SavedCups(play));
     }
 
     [Fact]

@@ -105,7 +105,8 @@ public class PuzzleGameTests
     public void TouchLevelDragsTilesInMovesThemAndDropsOutsideBackToStock()
     {
         using var play = new Play();
-        var output = play.Run(Level1 + "drag Reserve(Clone) 1,1; drag 1,1 1,2; drag Reserve(Clone) DropFallback; show", args: "touch");
+        // A drop refused by the obstacle leaves nothing held for the drag from the empty 2,2.
+        var output = play.Run(Level1 + "drag Reserve(Clone) 2,3; drag 2,2 2,1; drag Reserve(Clone) 1,1; drag 1,1 1,2; drag Reserve(Clone) DropFallback; show", args: "touch");
         var show = Play.Shows(output)[0];
 
         void Sounds(string command, string[] played, string[] silent)
@@ -120,6 +121,7 @@ public class PuzzleGameTests
         Assert.Equal("Image sprite=ForestNone", TileImage(show, "1,1"));
         Assert.Equal("Image sprite=ForestHorizontal", TileImage(show, "1,2"));
         Assert.Equal("Image", TileImage(show, "1,3"));
+        Assert.Equal("Image", TileImage(show, "2,1"));
         Assert.Contains("Amount text=\"2\"", Block(show, "Reserve(Clone)", 1));
     }
 
@@ -127,11 +129,12 @@ public class PuzzleGameTests
     public void RefusedTilesLeaveTheCellAndTheStock()
     {
         using var play = new Play();
-        // An obstacle; the same tile again; a greyed (empty) reserve chosen from the keyboard.
-        var show = Play.Shows(play.Run(Level1 + "drag Reserve(Clone) 2,3; click Reserve(Clone); click 1,1; click Reserve(Clone); click 1,1; " +
+        // An obstacle, after which nothing is held; the same tile again; a greyed (empty) reserve chosen from the keyboard.
+        var show = Play.Shows(play.Run(Level1 + "drag Reserve(Clone) 2,3; click 1,2; click Reserve(Clone); click 1,1; click Reserve(Clone); click 1,1; " +
             "click Reserve(Clone)#2; click 2,1; select Reserve(Clone)#2; press Submit; click 2,2; show"))[0];
 
         Assert.Equal("Image", TileImage(show, "2,3"));
+        Assert.Equal("Image", TileImage(show, "1,2"));
         Assert.Equal("Image sprite=ForestHorizontal", TileImage(show, "1,1"));
         Assert.Contains("Amount text=\"2\"", Block(show, "Reserve(Clone)", 1));
         Assert.Equal("Image sprite=ForestVertical", TileImage(show, "2,1"));
