@@ -99,15 +99,15 @@ public class GridRenderer : MonoBehaviour
 
 			var tileRenderer = Instantiate(tilePrefab, space.transform);
 
-			var butt = tileRenderer.GetComponentInChildren<Button>();
+			var button = tileRenderer.GetComponentInChildren<Button>();
 
-			butt.onClick.AddListener(() => { TileClicked?.Invoke(new GridPos(row, col)); });
+			button.onClick.AddListener(() => { TileClicked?.Invoke(new GridPos(row, col)); });
 			
 			if (puzzle.Obstacles.Contains(new GridPos(row, col)))
 			{
 				// Obstacle tiles still get renderers and handlers but their button cannot be
 				// clicked.
-				butt.interactable = false;
+				button.interactable = false;
 			}
 
 			tileRenderer.GetComponentInChildren<SelectNotifier>().selected += () => { TileSelected?.Invoke(space.transform.position); };

@@ -39,20 +39,20 @@ public class LevelCompleteScreen : MonoBehaviour
 
         returnButton.onClick.AddListener(HandleReturnClick);
 
-        var eventSystemx = EventSystem.current;
+        var eventSystem = EventSystem.current;
         // Focus goes to Next when it is available, otherwise to Return, so controller input always
         // has a target.
         if (NextButtonActive)
         {
             nextLevelButton.onClick.AddListener(HandleNextLevelClick);
-            eventSystemx.SetSelectedGameObject(nextLevelButton.gameObject);
+            eventSystem.SetSelectedGameObject(nextLevelButton.gameObject);
         }
         else
         {
             // With no next level the button stays visible but disabled and no listener is
             // attached.
             nextLevelButton.interactable = false;
-            eventSystemx.SetSelectedGameObject(returnButton.gameObject);
+            eventSystem.SetSelectedGameObject(returnButton.gameObject);
         }
     }
 
